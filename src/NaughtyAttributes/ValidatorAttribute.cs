@@ -1,0 +1,8 @@
+namespace NaughtyAttributes
+{
+	/// <summary>
+	/// Abstract, empty base derived directly from NaughtyAttribute.
+	/// </summary>
+	public abstract class ValidatorAttribute : NaughtyAttribute
+	{ }
+}
