@@ -150,13 +150,6 @@ public class Scene {
         }
     }
 
-    /// <summary>Runs until the intro hands over control, then until the tutorial shows.</summary>
-    public void PlayIntro() {
-        Run(1, jump: true);
-        while (!tutorial.activeSelf)
-            Run(1);
-    }
-
     /// <summary>The player's angle on the planet in degrees, counter-clockwise from +x.</summary>
     public float PlayerAngle() {
         var p = player.transform.position;
