@@ -12,9 +12,16 @@ public class JobTests {
     internal static Scene Started() {
         var scene = new Scene();
         scene.Run(1, jump: true);
-        while (!scene.tutorial.activeSelf)
-            scene.Run(1);
+        RunUntil(scene, () => scene.tutorial.activeSelf, 500);
         return scene;
+    }
+
+    /// <summary>Runs frames until done, failing after the limit.</summary>
+    internal static void RunUntil(Scene scene, Func<bool> done, int limit, float horizontal = 0) {
+        for (int i = 0; !done(); i++) {
+            Assert.True(i < limit, "not reached in " + limit + " frames");
+            scene.Run(1, horizontal: horizontal);
+        }
     }
 
     internal static float Seconds(string time) => (float)TimeSpan.Parse(time).TotalSeconds;
@@ -35,8 +42,7 @@ public class JobTests {
         Assert.True(scene.PlayerAngle() < start - 1, "the player runs right on its own");
         Assert.False(scene.control.enableUserControl);
         Assert.False(scene.cameraHandler.enabled);
-        while (!scene.tutorial.activeSelf)
-            scene.Run(1);
+        RunUntil(scene, () => scene.tutorial.activeSelf, 500);
         Assert.InRange(Time.timeSinceLevelLoad, 9f, 9.3f);
         Assert.True(scene.control.enableUserControl && scene.cameraHandler.enabled);
         Assert.Equal(scene.intro.standardShakeMagnitude, scene.shake.shakeMagnitude);
@@ -107,8 +113,7 @@ public class JobTests {
         var rest = scene.cameraRig.transform.position;
         scene.Run(300, jump: true);
         Assert.Equal(rest, scene.cameraRig.transform.position);
-        while (!scene.tutorial.activeSelf)
-            scene.Run(1);
+        RunUntil(scene, () => scene.tutorial.activeSelf, 500);
         scene.Run(200);
         Assert.True(Vector3.Distance(scene.cameraRig.transform.position, scene.player.transform.position) < 0.1f);
         Assert.True(Vector3.Dot(scene.cameraRig.transform.up, scene.player.transform.up) > 0.999f);
@@ -152,13 +157,11 @@ public class JobTests {
     [Fact]
     public void ReachingTheGoalWalksThePlayerToTheMarkThenShowsTheScoreboard() {
         var scene = Started();
-        while (scene.control.enableUserControl)
-            scene.Run(1, horizontal: 1);
+        RunUntil(scene, () => !scene.control.enableUserControl, 300, 1);
         float reached = Time.timeSinceLevelLoad;
         Assert.Equal(reached - 8.62f, Seconds(scene.tracker.GetCompleteTime()), 1);
         Assert.False(scene.cameraHandler.enabled);
-        while (!scene.animator.GetBool("PlayEndGame"))
-            scene.Run(1);
+        RunUntil(scene, () => scene.animator.GetBool("PlayEndGame"), 300);
         Assert.True(scene.femaleAnimator.GetBool("PlayEndGame"));
         float mark = scene.outro.transform.position.x + scene.outro.targetPositionRight;
         Assert.InRange(scene.player.transform.position.x, mark - 1, mark + 1);
@@ -180,8 +183,7 @@ public class JobTests {
         scene.collectibles[0].transform.position = scene.player.transform.position;
         scene.Run(50);
         scene.outro.transform.position = scene.player.transform.position;
-        while (!scene.scoreBoard.activeSelf)
-            scene.Run(1);
+        RunUntil(scene, () => scene.scoreBoard.activeSelf, 600);
         scene.Run(1);
         var board = scene.scoreboard;
         Assert.Equal("Total: 33%", board.displayPercent.text);

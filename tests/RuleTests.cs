@@ -76,7 +76,8 @@ public class RuleTests {
         scene.Run(10, jump: true);
         scene.Run(5, jump: true);
         Assert.Equal(1, scene.jumpSource.timesPlayed);
-        scene.Run(10, jump: true);
+        scene.Run(10);
+        scene.Run(2, jump: true);
         Assert.Equal(1, scene.jumpSource.timesPlayed);
         Assert.True(scene.PlayerHeight() > 1);
     }
