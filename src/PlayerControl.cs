@@ -362,7 +362,7 @@ public class PlayerControl : MonoBehaviour
                         (1 << DEFAULT_LAYER));
                     if (hit.collider != null)
                     {
-                        transform.position += (minRoofDistance - hit.distance) * transform.up;
+                        transform.position -= (minRoofDistance - hit.distance) * transform.up;
                     }
                 }
 

@@ -105,6 +105,13 @@ public class JobTests {
         Assert.True(scene.animator.GetBool("InAir"));
         Assert.Equal(scene.colors.darkBorder, scene.colors.mat.GetColor("_ColorA"));
         Assert.Equal(1, scene.dashSource.timesPlayed);
+
+        var roofed = Started();
+        var roof = new GameObject("Roof");
+        roof.transform.position = roofed.player.transform.position + roofed.player.transform.up * 3.7f;
+        roof.AddComponent<CircleCollider2D>().radius = 2.5f;
+        roofed.Run(4, dash: true, horizontal: -1);
+        Assert.InRange(roofed.PlayerHeight(), 0.1f, 0.3f);
     }
 
     [Fact]
