@@ -80,7 +80,7 @@ public class PlayerControl : MonoBehaviour
     /// <summary>
     /// Starts far in the past, so every dash window in FixedUpdate reads as expired at first.
     /// </summary>
-    private float timeSinceDashStart = -100;
+    private float dashStartTime = -100;
     private bool buttonsDoReset = false;
     private bool readyToDash = true;
 
@@ -214,11 +214,9 @@ public class PlayerControl : MonoBehaviour
 
         // Windows counted from dash start: the freeze (0.03), then direction correction (0.08),
         // then the whole dash (0.5).
-        var dashing = Time.timeSinceLevelLoad - timeSinceDashStart < dashTime;
-        var dashingStartFreeze = Time.timeSinceLevelLoad - timeSinceDashStart < preDashFreezeTime;
-        var dashingCorrecting = Time.timeSinceLevelLoad - timeSinceDashStart < dashCorrectTime;
-
-        bool reachedSafeStateFromDash = false;
+        var dashing = Time.timeSinceLevelLoad - dashStartTime < dashTime;
+        var dashingStartFreeze = Time.timeSinceLevelLoad - dashStartTime < preDashFreezeTime;
+        var dashingCorrecting = Time.timeSinceLevelLoad - dashStartTime < dashCorrectTime;
 
         // During the freeze no direction is chosen and the buttons are not reset, which leaves
         // time for the stick to be pressed.
@@ -389,7 +387,7 @@ public class PlayerControl : MonoBehaviour
                 if (!enoughSpace)
                 {
                     dashing = false;
-                    timeSinceDashStart = Time.timeSinceLevelLoad - (dashTime + 1.0f);
+                    dashStartTime = Time.timeSinceLevelLoad - (dashTime + 1.0f);
                 }
             }
 
@@ -516,7 +514,7 @@ public class PlayerControl : MonoBehaviour
             if (!dashing && readyToDash)
             {
                 dashing = true;
-                timeSinceDashStart = Time.timeSinceLevelLoad;
+                dashStartTime = Time.timeSinceLevelLoad;
                 wentThroughMaterial = false;
                 readyToDash = false;
                 ToggleDashColliders(false);
@@ -543,7 +541,7 @@ public class PlayerControl : MonoBehaviour
         var leftVelocity = Vector3.Dot(rotateLeft, rigidBody.velocity);
 
         bool isMoving = false;
-        bool isRunningS = false;
+        bool isRunning = false;
 
         if (buttonRight) //move right
         {
@@ -569,7 +567,7 @@ public class PlayerControl : MonoBehaviour
                     rigidBody.AddForce(rotateRight *
                     CalculateMoveForceFactor(rightVelocity, targetMoveVelocity) 
                     * moveAcceleration);
-                    isRunningS = true;
+                    isRunning = true;
                 }
 
 
@@ -609,7 +607,7 @@ public class PlayerControl : MonoBehaviour
                     rigidBody.AddForce(rotateLeft *
                     CalculateMoveForceFactor(leftVelocity, targetMoveVelocity) 
                     * moveAcceleration);
-                    isRunningS = true;
+                    isRunning = true;
 
                 }
                 else //in the air
@@ -627,7 +625,7 @@ public class PlayerControl : MonoBehaviour
 
         //animations
         animationMgr.SetCanDash(readyToDash);
-        animationMgr.SetRunning(isRunningS);
+        animationMgr.SetRunning(isRunning);
         animationMgr.SetInAir(!isTouchingGround);
         animationMgr.SetFallingFast(!isTouchingGround 
             && rigidBody.velocity.magnitude > fallingFastTreshhold);
