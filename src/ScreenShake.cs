@@ -1,7 +1,7 @@
 using UnityEngine;
 
 public class ScreenShake : MonoBehaviour {
-    Transform transform;
+    Transform shakeTransform;
 
     public float shakeMagnitude = 0.7f;
     private float shakeDuration = 0f;
@@ -13,24 +13,24 @@ public class ScreenShake : MonoBehaviour {
     /// restored when the time runs out.
     /// </summary>
     void OnEnable() {
-        initialPosition = transform.localPosition;
+        initialPosition = shakeTransform.localPosition;
     }
 
     private void Awake() {
-        if (this.transform == null) {
-            transform = GetComponent(typeof(Transform)) as Transform;
+        if (shakeTransform == null) {
+            shakeTransform = GetComponent<Transform>();
         }
     }
 
     void Update() {
         if (shakeDuration > 0) {
             // A new random offset inside a circle of radius shakeMagnitude is chosen every frame.
-            transform.localPosition = initialPosition + (Vector3)(Random.insideUnitCircle * shakeMagnitude);
+            shakeTransform.localPosition = initialPosition + (Vector3)(Random.insideUnitCircle * shakeMagnitude);
             shakeDuration -= Time.deltaTime;
         }
         else {
             shakeDuration = 0f;
-            transform.localPosition = initialPosition;
+            shakeTransform.localPosition = initialPosition;
         }
     }
 
