@@ -89,13 +89,11 @@ public class CollectiblesTracker : MonoBehaviour {
     /// </summary>
     string FormatTime(float secs) {
         TimeSpan time = TimeSpan.FromSeconds(secs);
-        string str = string.Format("{0:D2}:{1:D2}:{2:D2}.{3:D3}",
+        return string.Format("{0:D2}:{1:D2}:{2:D2}.{3:D3}",
             time.Hours,
             time.Minutes,
             time.Seconds,
             time.Milliseconds);
-
-        return str;
     }
 
     /// <summary>

@@ -16,9 +16,7 @@ namespace NaughtyAttributes
 
 		public void Add(string displayName, T value)
 		{
-			KeyValuePair<string, object> kvp = new KeyValuePair<string, object>(displayName, (object)value);
-
-			values.Add(kvp);
+			values.Add(new KeyValuePair<string, object>(displayName, value));
 		}
 
 		public IEnumerator<KeyValuePair<string, object>> GetEnumerator()
